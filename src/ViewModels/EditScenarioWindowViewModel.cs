@@ -8,7 +8,6 @@ using SeltaRex.Wrappers;
 using SeltaRex.Enums;
 using SeltaRex.Contracts.Services;
 using ReactiveUI;
-using SeltaRex.Contracts.ViewModels;
 using SeltaRex.Services;
 
 namespace SeltaRex.ViewModels

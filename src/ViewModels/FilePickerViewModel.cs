@@ -9,7 +9,6 @@ using SeltaRex.Contracts.Services;
 using SeltaRex.Utilities;
 using SeltaRex.Converters;
 using ReactiveUI;
-using SeltaRex.Contracts.ViewModels;
 using SeltaRex.Constants;
 using Autofac.Core;
 using Autofac;
@@ -170,10 +169,10 @@ namespace SeltaRex.ViewModels
             // neither image nor audio leaves both flags off.
             switch (messageService.FileType)
             {
-                case FileType.ImageFile:
-                case FileType.CharacterImage: IsPickingAnImage = true; break;
-                case FileType.AudioFile:
-                case FileType.CharacterAudio: IsPickingAnAudioFile = true; break;
+                case FileType.Image:
+                case FileType.BackgroundImage: IsPickingAnImage = true; break;
+                case FileType.Audio:
+                case FileType.AmbientAudio: IsPickingAnAudioFile = true; break;
                 default: IsPickingAnAudioFile = IsPickingAnImage = false; break;
             }
         }

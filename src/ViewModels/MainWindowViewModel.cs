@@ -8,7 +8,6 @@ using SeltaRex.Converters;
 using SeltaRex.Services;
 using SeltaRex.Contracts.Services;
 using System;
-using SeltaRex.Contracts.ViewModels;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using System.IO;

@@ -23,8 +23,8 @@ public class EditScenarioWindow : Window
     private void InitializeComponent()
     {
         AvaloniaXamlLoader.Load(this);
-        dialogListBox = this.FindControl<ListBox>("dialogListBox");
-        outcomeListBox = this.FindControl<ListBox>("outcomeListBox");
+        dialogListBox = (Content as Control)?.FindControl<ListBox>("dialogListBox");
+        outcomeListBox = (Content as Control)?.FindControl<ListBox>("outcomeListBox");
 
         if (dialogListBox == null)
         {
@@ -38,12 +38,12 @@ public class EditScenarioWindow : Window
 
         if (dialogListBox != null && outcomeListBox != null)
         {
-            dialogListBox.PointerEnter += (object? sender, PointerEventArgs eventArgs) =>
+            dialogListBox.PointerEntered += (object? sender, PointerEventArgs eventArgs) =>
                         {
                             outcomeListBox.SelectedIndex = -1;
                         };
 
-            outcomeListBox.PointerEnter += (object? sender, PointerEventArgs eventArgs) =>
+            outcomeListBox.PointerEntered += (object? sender, PointerEventArgs eventArgs) =>
                         {
                             dialogListBox.SelectedIndex = -1;
                         };
@@ -62,12 +62,12 @@ public class EditScenarioWindow : Window
             {
                 // Handlers are attached here, not in the constructor, because the view model is
                 // only known once DataContext is set.
-                dialogListBox.DoubleTapped += (object? sender, Avalonia.Interactivity.RoutedEventArgs s) =>
+                dialogListBox.DoubleTapped += (object? sender, TappedEventArgs s) =>
                 {
                     vm.EditSelectedDialog();
                 };
 
-                outcomeListBox.DoubleTapped += (object? sender, Avalonia.Interactivity.RoutedEventArgs s) =>
+                outcomeListBox.DoubleTapped += (object? sender, TappedEventArgs s) =>
                 {
                     vm.EditSelectedPossibleOutcome();
                 };

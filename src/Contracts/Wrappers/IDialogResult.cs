@@ -1,0 +1,13 @@
+namespace SeltaRex.Contracts.Wrappers
+{
+    public interface IDialogResult
+    {
+        public enum ResponseType
+        {
+            Undefined,
+            Ok
+        }
+
+        ResponseType Type { get; set; }
+    }
+}

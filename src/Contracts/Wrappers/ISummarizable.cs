@@ -1,0 +1,10 @@
+namespace SeltaRex.Contracts.Wrappers
+{
+    /// <summary>
+    /// Something the scenario editor can describe in its summary box.
+    /// </summary>
+    public interface ISummarizable
+    {
+        string GetSummary();
+    }
+}
