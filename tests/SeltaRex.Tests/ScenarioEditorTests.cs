@@ -84,15 +84,16 @@ namespace SeltaRex.Tests
 
             editor.SelectedDialogIndex = 1;
             editor.DeleteSelectedDialog();
-            TestApp.Answer(yes: false);
-            Assert.Equal("Dialoog verwijderen geannuleerd.", editor.StatusText);
+            TestApp.Answer(yes: true);
+            Assert.Equal(new[] { 1, 2 }, Stored(editor).ChoiceNodes[0].Dialogs.Select(dialog => dialog.Sequence));
+            editor.SelectedDialogIndex = 0;
             editor.DeleteSelectedDialog();
             TestApp.OpenWindow<ConfirmationDialog>().Close();
             Avalonia.Threading.Dispatcher.UIThread.RunJobs();
-            Assert.Equal(3, editor.CurrentChoiceNode.Dialogs.Count);
             editor.DeleteSelectedDialog();
-            TestApp.Answer(yes: true);
-            Assert.Equal(new[] { 1, 2 }, Stored(editor).ChoiceNodes[0].Dialogs.Select(dialog => dialog.Sequence));
+            TestApp.Answer(yes: false);
+            Assert.Equal("Dialoog verwijderen geannuleerd.", editor.StatusText);
+            Assert.Equal(2, Stored(editor).ChoiceNodes[0].Dialogs.Count);
 
             editor.SelectedChoiceNodeIndex = 1;
             editor.DeleteSelectedChoiceNode();
