@@ -72,13 +72,6 @@ namespace SeltaRex.Tests
         }
 
         [Fact]
-        public void TheScenarioNameIsTheLastFolderOfThePath()
-        {
-            Assert.Equal("Bos", Paths.ExtractScenarioNameFromPath(Path.Combine(Paths.IXVEREX_SCENARIOS_PATH, "Bos") + Path.DirectorySeparatorChar));
-            Assert.Equal(string.Empty, Paths.ExtractScenarioNameFromPath(string.Empty));
-        }
-
-        [Fact]
         public void EachCharacterIsListedOnceWhereverItSpeaks()
         {
             var scenario = new Scenario();

@@ -37,7 +37,6 @@ namespace SeltaRex.Tests
         {
             Directory.CreateDirectory(Home);
             Environment.SetEnvironmentVariable("HOME", Home);
-            Environment.SetEnvironmentVariable("USERPROFILE", Home);
             AppContainer.RegisterDependencies();
         }
 
