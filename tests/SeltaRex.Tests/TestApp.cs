@@ -14,6 +14,7 @@ using Avalonia.Threading;
 using SeltaRex;
 using SeltaRex.Contracts.Services;
 using SeltaRex.Enums;
+using SeltaRex.Utilities;
 using SeltaRex.ViewModels;
 using SeltaRex.Views;
 using Xunit;
@@ -94,8 +95,13 @@ namespace SeltaRex.Tests
 
         public static string NewScenarioName() => "Scenario" + Guid.NewGuid().ToString("N")[..8];
 
+        /// <summary>
+        /// A file to import, with the media folders made first, as the file picker makes them
+        /// before any import.
+        /// </summary>
         public static string MakeFile(string name, string text = "data")
         {
+            ScenarioFileManager.VerifyScenarioDirectoryStructure();
             string path = Path.Combine(Home, "bron", name);
             Directory.CreateDirectory(Path.GetDirectoryName(path)!);
             File.WriteAllText(path, text);
