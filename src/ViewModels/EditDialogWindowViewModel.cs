@@ -374,6 +374,7 @@ public class EditDialogWindowViewModel : ViewModelBase
     {
         CurrentDialogLine.Character = NewCharacter;
         Characters.Add(NewCharacter);
+        SelectedCharacter = NewCharacter;
         FinishedCreatingCharacter();
     }
 

@@ -51,6 +51,11 @@ namespace SeltaRex.Tests
                     editor.CreateNewCharacter();
                     editor.NewCharacter.FirstName = text == "Wie is daar?" ? "Jan" : "Piet";
                     editor.AddNewCharacter();
+                    if (text == "Ik ben het.")
+                    {
+                        editor.RemoveSelectedCharacterFromDialogLine();
+                        Assert.Equal("2. Ik ben het.", editor.CurrentDialogLine.ToString());
+                    }
                 }
             }
             Assert.True(editor.HasDialogLineSelected);
