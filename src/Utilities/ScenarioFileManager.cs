@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using ReactiveUI;
 using System;
 using System.Collections.Generic;
@@ -114,11 +115,12 @@ namespace SeltaRex.Utilities
         /// <summary>
         /// Copies all media into the export folder, then rewrites every file reference in the
         /// scenario to a relative, extension-less path and writes the scenario JSON next to the
-        /// media. The paths are changed on the scenario object passed in, not on a copy, so after
-        /// export that object holds the rewritten paths.
+        /// media. The paths are changed on a copy of the scenario, so the object passed in keeps
+        /// its own paths and can be exported again.
         /// </summary>
         public static string ExportScenario(Scenario scenario)
         {
+            scenario = JsonConvert.DeserializeObject<Scenario>(scenario.JSON)!;
             string responseString = CopyToExportedScenariosDirectory(scenario);
             foreach (ChoiceNode node in scenario.ChoiceNodes)
             {

@@ -151,7 +151,7 @@ namespace SeltaRex.ViewModels
             }
             else
             {
-                navigationService.LaunchScenarioEditorWindow();
+                await navigationService.LaunchScenarioEditorWindow();
             }
         }
 
@@ -185,11 +185,11 @@ namespace SeltaRex.ViewModels
             }
         }
 
-        public void JumpInTest()
+        public async void JumpInTest()
         {
 			// This opens the scenario named "Test" directly, without any name check.
 			messageService.ScenarioName = "Test";
-            navigationService.LaunchScenarioEditorWindow();
+            await navigationService.LaunchScenarioEditorWindow();
         }
 
         public void QuitScenarioBuilder()

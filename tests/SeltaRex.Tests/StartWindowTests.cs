@@ -7,6 +7,7 @@ using SeltaRex.Constants;
 using SeltaRex.Contracts.Services;
 using SeltaRex.Enums;
 using SeltaRex.Models;
+using SeltaRex.Utilities;
 using SeltaRex.ViewModels;
 using SeltaRex.Views;
 using SeltaRex.Wrappers;
@@ -119,6 +120,11 @@ namespace SeltaRex.Tests
             string json = File.ReadAllText(Path.Combine(exportFolder, name + ".json"));
             Assert.Contains("\"Scenarios/AmbientAudio/wind\"", json);
             Assert.Contains("\"Scenarios/Images/deur.v2\"", json);
+            string imagePath = scenario.ChoiceNodes[0].PossibleOutcomes[0].Dialog.DialogLines[0].ImageReference!.FilePath;
+            ScenarioFileManager.ExportScenario(scenario);
+            ScenarioFileManager.ExportScenario(scenario);
+            Assert.Equal(imagePath, scenario.ChoiceNodes[0].PossibleOutcomes[0].Dialog.DialogLines[0].ImageReference!.FilePath);
+            Assert.Equal(json, File.ReadAllText(Path.Combine(exportFolder, name + ".json")));
         }
     }
 }
