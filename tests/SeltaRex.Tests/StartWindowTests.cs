@@ -120,10 +120,10 @@ namespace SeltaRex.Tests
             string json = File.ReadAllText(Path.Combine(exportFolder, name + ".json"));
             Assert.Contains("\"Scenarios/AmbientAudio/wind\"", json);
             Assert.Contains("\"Scenarios/Images/deur.v2\"", json);
-            string imagePath = scenario.ChoiceNodes[0].PossibleOutcomes[0].Dialog.DialogLines[0].ImageReference!.FilePath;
+            string imagePath = dialog.DialogLines[0].ImageReference!.FilePath;
             ScenarioFileManager.ExportScenario(scenario);
             ScenarioFileManager.ExportScenario(scenario);
-            Assert.Equal(imagePath, scenario.ChoiceNodes[0].PossibleOutcomes[0].Dialog.DialogLines[0].ImageReference!.FilePath);
+            Assert.Equal(imagePath, dialog.DialogLines[0].ImageReference!.FilePath);
             Assert.Equal(json, File.ReadAllText(Path.Combine(exportFolder, name + ".json")));
         }
     }
