@@ -3,9 +3,9 @@ using Avalonia.Markup.Xaml;
 
 namespace SeltaRex.UserControls;
 
-public class PerformerRegionView : UserControl
+public class DialogLineView : UserControl
 {
-    public PerformerRegionView()
+    public DialogLineView()
     {
         InitializeComponent();
     }
