@@ -108,7 +108,7 @@ namespace SeltaRex.Utilities
                 return new FileName(destinationFilePath);
             }
 
-            throw new IOException($"File you attempted to import no longer exists.");
+            throw new IOException("File you attempted to import no longer exists.");
         }
         
         private static StringBuilder sb = new StringBuilder();
@@ -182,30 +182,30 @@ namespace SeltaRex.Utilities
             Directory.CreateDirectory(soundsExportDir);
             Directory.CreateDirectory(videosExportDir);
 
-            foreach (string sourceDirPath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.AmbientAudio)))
+            foreach (string sourceFilePath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.AmbientAudio)))
             {
-                FileInfo info = new FileInfo(sourceDirPath);
-                File.Copy(sourceDirPath, Path.Combine(ambientAudioExportDir, info.Name));
+                FileInfo info = new FileInfo(sourceFilePath);
+                File.Copy(sourceFilePath, Path.Combine(ambientAudioExportDir, info.Name));
             }
-            foreach (string sourceDirPath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.Audio)))
+            foreach (string sourceFilePath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.Audio)))
             {
-                FileInfo info = new FileInfo(sourceDirPath);
-                File.Copy(sourceDirPath, Path.Combine(soundsExportDir, info.Name));
+                FileInfo info = new FileInfo(sourceFilePath);
+                File.Copy(sourceFilePath, Path.Combine(soundsExportDir, info.Name));
             }
-            foreach (string sourceDirPath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.BackgroundImage)))
+            foreach (string sourceFilePath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.BackgroundImage)))
             {
-                FileInfo info = new FileInfo(sourceDirPath);
-                File.Copy(sourceDirPath, Path.Combine(backgroundImagesExportDir, info.Name));
+                FileInfo info = new FileInfo(sourceFilePath);
+                File.Copy(sourceFilePath, Path.Combine(backgroundImagesExportDir, info.Name));
             }
-            foreach (string sourceDirPath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.Image)))
+            foreach (string sourceFilePath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.Image)))
             {
-                FileInfo info = new FileInfo(sourceDirPath);
-                File.Copy(sourceDirPath, Path.Combine(imagesExportDir, info.Name));
+                FileInfo info = new FileInfo(sourceFilePath);
+                File.Copy(sourceFilePath, Path.Combine(imagesExportDir, info.Name));
             }
-            foreach (string sourceDirPath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.Video)))
+            foreach (string sourceFilePath in Directory.GetFiles(Paths.GetDirectoryWithFileType(FileType.Video)))
             {
-                FileInfo info = new FileInfo(sourceDirPath);
-                File.Copy(sourceDirPath, Path.Combine(videosExportDir, info.Name));
+                FileInfo info = new FileInfo(sourceFilePath);
+                File.Copy(sourceFilePath, Path.Combine(videosExportDir, info.Name));
             }
             return "Copying of files to export directory successful.";
         }
@@ -219,11 +219,10 @@ namespace SeltaRex.Utilities
         /// </summary>
         private static string MakeRelativePathAndSetSeparator(string path)
         {
-            char[] charArray = path.ToCharArray();
             // The builder is a shared static field, so it is cleared first to drop text left by
             // the previous call; calls from two threads at once would mix their output.
             sb.Clear();
-            foreach (char c in charArray)
+            foreach (char c in path)
             {
                 if (c == '\\') sb.Append('/');
                 else sb.Append(c);
