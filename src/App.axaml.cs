@@ -20,7 +20,7 @@ public class App : Application
         {
             // The navigation service is resolved here but not used further in this method; as a
             // singleton it is created now rather than on first use.
-            var navigationService = (INavigationService) AppContainer.Resolve((typeof(INavigationService)));
+            AppContainer.Resolve(typeof(INavigationService));
             // The window's view model comes from the container, so its services are injected.
             desktop.MainWindow = new MainWindow()
             {

@@ -121,7 +121,7 @@ namespace SeltaRex.ViewModels
                 }
 
                 // The description is editable only while a real choice moment is selected.
-                CanEditDescription = (value == -1 ? false : true);
+                CanEditDescription = value != -1;
             }
         }
 

@@ -49,7 +49,7 @@ namespace SeltaRex.ViewModels
                 this.RaiseAndSetIfChanged(ref newScenarioName, value);
                 // A scenario counts as existing when a folder with its name is found under the
                 // scenarios path.
-                var scenarioPath = System.IO.Path.Combine(Paths.IXVEREX_SCENARIOS_PATH, value);
+                var scenarioPath = Path.Combine(Paths.IXVEREX_SCENARIOS_PATH, value);
 
                 if (value == string.Empty)
                 {
