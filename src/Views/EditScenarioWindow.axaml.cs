@@ -77,6 +77,6 @@ public class EditScenarioWindow : Window
                 return;
             }         
         }
-        Console.WriteLine("QZ: Something was null.");
+        Console.WriteLine("Something was null.");
     }
 }

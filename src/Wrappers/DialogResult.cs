@@ -8,7 +8,7 @@ namespace SeltaRex.Wrappers
 
         public DialogResult()
         {
-            // A new result stays Undefined until a dialog sets Yes, No or another response.
+            // A new result stays Undefined until a dialog sets Ok.
             Type = IDialogResult.ResponseType.Undefined;
         }
     }
